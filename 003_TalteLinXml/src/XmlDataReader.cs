@@ -3,7 +3,7 @@ using System.Xml;
 using System.Drawing;
 using System.Collections;
 using System.Reflection;
-using Utilities;
+using TalteLin.Utilities;
 
 namespace TalteLin.Xml {
 
