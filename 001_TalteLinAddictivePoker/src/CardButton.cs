@@ -141,6 +141,7 @@ namespace TalteLin.AddictivePoker
             // A disabled card that is not held shows no label; a held one keeps "HELD".
             if (Enabled != true && Held != true)
                 Button.Text = "";
+            base.OnEnabledChanged(e);
         }
 
         private void invokeHeldChanged()

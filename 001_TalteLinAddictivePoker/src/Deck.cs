@@ -47,10 +47,10 @@ namespace TalteLin.AddictivePoker
             suits = new Suit[4];
             // Each suit's Index is used as its row in cardBoxes, while the loops here use array
             // position, so the two must agree.
-            suits[0] = new Suit("clubs.gif",    Color.Red,      0);
-            suits[1] = new Suit("diamonds.gif", Color.Black,    1);
-            suits[2] = new Suit("spades.gif",   Color.Red,      2);
-            suits[3] = new Suit("hearts.gif",   Color.Black,    3);
+            suits[0] = new Suit("clubs.gif",    Color.Black,    0);
+            suits[1] = new Suit("diamonds.gif", Color.Red,      1);
+            suits[2] = new Suit("spades.gif",   Color.Black,    2);
+            suits[3] = new Suit("hearts.gif",   Color.Red,      3);
 
             // create form size
             ClientSize = new Size(cardBoxSize * 14, cardBoxSize * (suits.Length + 1));
