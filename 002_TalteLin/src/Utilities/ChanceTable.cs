@@ -46,13 +46,10 @@ namespace TalteLin.Utilities
         {
             if (chance < 0)
                 throw new SmartException(this, "The weight of a chance may not be negative.");
-            // A zero weight is dropped entirely, so it takes no index and later chances shift down
-            // by one in what Roll returns.
-            if (chance > 0)
-            {
-                totalChances += chance;
-                chances.Add(totalChances);
-            }
+            // A zero weight keeps its index, and its total equals the one before it, so Roll
+            // never returns it.
+            totalChances += chance;
+            chances.Add(totalChances);
         }
 
 
@@ -67,9 +64,8 @@ namespace TalteLin.Utilities
 
         public void Clear()
         {
-            // Only the list is cleared; totalChances keeps its old sum, so the totals added
-            // afterwards continue from it.
             chances.Clear();
+            totalChances = 0;
         }
 
 
