@@ -31,8 +31,8 @@ namespace TalteLin.AddictivePoker
         private const int bet = 5;
         internal Deck deck = new Deck();
         internal Hand hand;
-        internal HighScores highScores = new HighScores();
-        internal int money = startMoney;
+        private HighScores highScores = new HighScores();
+        private int money = startMoney;
         private Phase phase = Phase.First;
 
 		public MainForm()
