@@ -219,6 +219,7 @@ namespace TalteLin.AddictivePoker
 
             // drawing card value
             e.Graphics.DrawString(card != null ? card.ValueString : "?", Font, brush, 0, 0);
+            brush.Dispose();
         }
 
         /// <summary>

@@ -68,7 +68,7 @@ namespace TalteLin.AddictivePoker
             set
             { 
                 index = value;
-                IndexLabel.Text =  index.ToString();
+                IndexLabel.Text =  (index + 1).ToString();
             }
         }
 

@@ -87,6 +87,7 @@ namespace TalteLin.AddictivePoker {
                 EnterName enterName = new EnterName();
                 enterName.ShowDialog();
                 string name = enterName.EnteredName;
+                enterName.Dispose();
                 
                 HighScore score = new HighScore(scores.Count, money, name);
                 score.Dock = DockStyle.Top;
@@ -96,16 +97,17 @@ namespace TalteLin.AddictivePoker {
                 scores.Sort();
                 // At most one entry is added per call, so dropping one tail item keeps the list at
                 // maxHighScores or fewer.
-                if (scores.Count > maxHighScores)
+                if (scores.Count > maxHighScores) {
+                    ((HighScore)scores[scores.Count - 1]).Dispose();
                     scores.RemoveAt(scores.Count - 1);
+                }
                 // Removing every control and re-adding them in sorted order rebuilds the docking
                 // stack, since each BringToFront docks the strip below the one before it.
                 Controls.Clear();
                 int i = 0;
                 foreach (HighScore s in scores) {
-                    // Positions shown are one-based, while the index passed at construction is
-                    // zero-based.
-                    s.Index = i + 1;
+                    // The index is zero-based, as at construction; the strip shows it plus one.
+                    s.Index = i;
                     Controls.Add(s);
                     s.BringToFront();
                     i++;
