@@ -17,12 +17,20 @@ namespace TalteLin.Xml.Tests
         public string Name;
         public int Count;
         public Point Spot;
+        public XmlNode Note;
         private double scale;
+        private string title;
 
         public double Scale
         {
             get { return scale; }
             set { scale = value; }
+        }
+
+        public string Title
+        {
+            get { return title; }
+            set { title = value; }
         }
     }
 
@@ -49,6 +57,7 @@ namespace TalteLin.Xml.Tests
             file.WriteObject("Values/Shade", Shade.Dark);
             file.WriteObject("Values/Access", Access.Read | Access.Delete);
             file.WriteObject("Values/Grid", grid);
+            file.WriteObject("Values/Names", new string[] { "a", null, "c" });
             string path = Path.GetTempFileName();
             file.Save(path);
 
@@ -67,6 +76,7 @@ namespace TalteLin.Xml.Tests
             Assert.Equal(Shade.Dark, loaded.ReadObject("Values/Shade", typeof(Shade)));
             Assert.Equal(Access.Read | Access.Delete, loaded.ReadObject("Values/Access", typeof(Access)));
             Assert.Equal(grid, loaded.ReadObject("Values/Grid", typeof(int[,])));
+            Assert.Equal(new string[] { "a", "", "c" }, loaded.ReadObject("Values/Names", typeof(string[])));
             File.Delete(path);
         }
 
@@ -86,6 +96,9 @@ namespace TalteLin.Xml.Tests
             settings.Count = 3;
             settings.Spot = new Point(1, 2);
             settings.Scale = 0.5;
+            XmlDocument other = new XmlDocument();
+            other.LoadXml("<Tip>hi</Tip>");
+            settings.Note = other.DocumentElement;
             XmlFile file = new XmlFile();
             file.DumpObject("Settings", settings, true);
             string path = Path.GetTempFileName();
@@ -97,6 +110,8 @@ namespace TalteLin.Xml.Tests
             Assert.Equal(3, read.Count);
             Assert.Equal(new Point(1, 2), read.Spot);
             Assert.Equal(0.5, read.Scale);
+            Assert.Equal("<Tip>hi</Tip>", read.Note.InnerXml);
+            Assert.Equal("", read.Title);
 
             // Strict asks for every member; otherwise a missing one keeps its value.
             XmlNode node = loaded.ReadXmlNode("Settings");

@@ -435,6 +435,8 @@ namespace TalteLin.Xml {
       int[] ranks = new int[rank];
       for (int i = 0; i < rank; i++) ranks[i] = -1;
       getArrayRankSizes(n, 0, rank, ranks);
+      /* a rank that no node reached, below an empty one, has no elements */
+      for (int i = 0; i < rank; i++) if (ranks[i] == -1) ranks[i] = 0;
       
       int[] loweranks = new int[rank];
       for (int i = 0; i < rank; i++) loweranks[i] = 0;

@@ -47,10 +47,14 @@ namespace TalteLin.Xml {
     }
 
     /// <summary>
-    /// Dispatch uses obj.GetType(), so a null obj throws before any writer is tried, and the
-    /// runtime type must match exactly.
+    /// Dispatch uses obj.GetType(); a null obj is written as empty text, as DumpObject does for a
+    /// null field.
     /// </summary>
     public void WriteObject(XmlNode node, object obj) {
+      if (obj == null) {
+        WriteString(this, node, "");
+        return;
+      }
       foreach (XmlObjectWriter w in writers) {
         if (w.InvokeCheckTypeMatch(obj.GetType(), this)) {
           w.InvokeWriteToXml(this, node, obj);
@@ -224,7 +228,7 @@ namespace TalteLin.Xml {
       Array.Sort(properties, new PropertyInfoSorter());
 
       foreach (PropertyInfo prop in properties) {
-        // Unlike fields, a null property value reaches WriteObject and throws there.
+        // A null property value is written as empty text by WriteObject.
         if (!writer.HasType(prop.PropertyType) || !prop.CanRead)
           continue; /* skip fields that we don't have ObjectReaders for or can't get the value from */
         else if (onlyWritable && !prop.CanWrite)
@@ -238,14 +242,14 @@ namespace TalteLin.Xml {
     /* default writers */
     
     /* XmlNode */
-    public static bool   IsXmlNode   (Type t, XmlDataWriter w) { return (t == typeof(XmlNode)); }
+    public static bool   IsXmlNode   (Type t, XmlDataWriter w) { return typeof(XmlNode).IsAssignableFrom(t); }
     /// <summary>
-    /// The node is detached from its parent and the given node is placed under it, so the detached
-    /// node keeps o rather than being replaced by it.
+    /// The node's old children are removed and a copy of o, imported into n's document, is placed
+    /// under it.
     /// </summary>
     public static void   WriteXmlNode (XmlDataWriter w, XmlNode n, object o) {
-      n.ParentNode.RemoveChild(n);
-      n.AppendChild((XmlNode)o);
+      n.RemoveAll();
+      n.AppendChild(n.OwnerDocument.ImportNode((XmlNode)o, true));
     }
     
     /* string */
