@@ -432,17 +432,17 @@ namespace TalteLin.Xml {
 
       /* load the sizes */
       int rank = t.GetArrayRank();
-      int[] ranks = new int[rank];
-      for (int i = 0; i < rank; i++) ranks[i] = -1;
-      getArrayRankSizes(n, 0, rank, ranks);
+      int[] sizes = new int[rank];
+      for (int i = 0; i < rank; i++) sizes[i] = -1;
+      getArrayRankSizes(n, 0, rank, sizes);
       /* a rank that no node reached, below an empty one, has no elements */
-      for (int i = 0; i < rank; i++) if (ranks[i] == -1) ranks[i] = 0;
+      for (int i = 0; i < rank; i++) if (sizes[i] == -1) sizes[i] = 0;
       
-      int[] loweranks = new int[rank];
-      for (int i = 0; i < rank; i++) loweranks[i] = 0;
+      int[] lowerBounds = new int[rank];
+      for (int i = 0; i < rank; i++) lowerBounds[i] = 0;
       
       /* create the actual instance */
-      Array a = Array.CreateInstance(t.GetElementType(), ranks, loweranks);
+      Array a = Array.CreateInstance(t.GetElementType(), sizes, lowerBounds);
 
       /* fill the array with it's values */
       fillArrayRanks(a, t.GetElementType(), r, n, new ArrayList(), rank);

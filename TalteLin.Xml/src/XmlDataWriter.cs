@@ -202,14 +202,14 @@ namespace TalteLin.Xml {
       /* loop over all the Fields and create new child xml nodes for them */
       FieldInfo[] fields = type.GetFields(BindingFlags.Public | BindingFlags.Instance);
       
-      /* sort the field info object array by the metadatatoken */
+      /* sort the field info object array by name */
       Array.Sort(fields, new FieldInfoSorter());
 
-      // Fields are written in metadata-token order from FieldInfoSorter, which keeps the output
+      // Fields are written in name order from FieldInfoSorter, which keeps the output
       // order stable between runs.
       foreach (FieldInfo field in fields) {
         if (!writer.HasType(field.FieldType))
-          continue; /* skip fields that we don't have ObjectReaders for */
+          continue; /* skip fields that we don't have ObjectWriters for */
 
         XmlNode child_n = FindWritableNode(n, field.Name);
         // A null field is written as empty text so its element still exists and a strict
@@ -224,13 +224,13 @@ namespace TalteLin.Xml {
       /* loop over all the Properties and create new xml nodes for them */
       PropertyInfo[] properties = type.GetProperties(BindingFlags.Public | BindingFlags.Instance);
 
-      /* sort the property info object array by the metadatatoken */
+      /* sort the property info object array by name */
       Array.Sort(properties, new PropertyInfoSorter());
 
       foreach (PropertyInfo prop in properties) {
         // A null property value is written as empty text by WriteObject.
         if (!writer.HasType(prop.PropertyType) || !prop.CanRead)
-          continue; /* skip fields that we don't have ObjectReaders for or can't get the value from */
+          continue; /* skip properties that we don't have ObjectWriters for or can't get the value from */
         else if (onlyWritable && !prop.CanWrite)
           continue; /* skip nodes that we can't write to and were told to */
 
