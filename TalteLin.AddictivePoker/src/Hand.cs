@@ -132,36 +132,36 @@ namespace TalteLin.AddictivePoker
         /// </summary>
         public HandResult GetHandResult()
         {
-            HandResult intResult = new HandResult();
+            HandResult result;
 
             CardButton[] results;
 
             // Royal flush must be tested before straight flush, because ten to ace in one suit
             // also passes the straight flush check.
             if ((results = checkRoyalFlush()) != null)
-                intResult = new HandResult(1000, "ROYAL FLUSH!!! You have been awarded 1000$.");
+                result = new HandResult(1000, "ROYAL FLUSH!!! You have been awarded 1000$.");
             else if (((results = checkStraightFlush())) != null)
-                intResult = new HandResult(400, "STRAIGHT FLUSH!!! You have been awarded $400.");
+                result = new HandResult(400, "STRAIGHT FLUSH!!! You have been awarded $400.");
             else if ((results = check4KindAces()) != null)
-                intResult = new HandResult(200, "FOUR of a KIND, ACES!!! You have been awarded $200.");
+                result = new HandResult(200, "FOUR of a KIND, ACES!!! You have been awarded $200.");
             else if ((results = check4KindFaces()) != null)
-                intResult = new HandResult(125, "FOUR of a KIND, FACES!!! You have been awarded $125.");
+                result = new HandResult(125, "FOUR of a KIND, FACES!!! You have been awarded $125.");
             else if ((results = check4Kind()) != null)
-                intResult = new HandResult(75, "FOUR of a KIND!!! You have been awarded $75.");
+                result = new HandResult(75, "FOUR of a KIND!!! You have been awarded $75.");
             else if ((results = checkFullHouse()) != null)
-                intResult = new HandResult(40, "FULL HOUSE!!! You have been awarded $40.");
+                result = new HandResult(40, "FULL HOUSE!!! You have been awarded $40.");
             else if ((results = checkFlush()) != null)
-                intResult = new HandResult(25, "FLUSH!!! You have been awarded $25.");
+                result = new HandResult(25, "FLUSH!!! You have been awarded $25.");
             else if ((results = checkStraight()) != null)
-                intResult = new HandResult(20, "STRAIGHT!!! You have been awarded $20.");
+                result = new HandResult(20, "STRAIGHT!!! You have been awarded $20.");
             else if ((results = check3Kind()) != null)
-                intResult = new HandResult(15, "THREE of a KIND!!! You have been awarded $15");
+                result = new HandResult(15, "THREE of a KIND!!! You have been awarded $15");
             else if ((results = check2Pair()) != null)
-                intResult = new HandResult(10, "TWO PAIR!!! You have been awarded $10");
+                result = new HandResult(10, "TWO PAIR!!! You have been awarded $10");
             else if ((results = checkFacePair()) != null)
-                intResult = new HandResult(5, "PAIR OF FACES!!! You have been awarded $5.");
+                result = new HandResult(5, "PAIR OF FACES!!! You have been awarded $5.");
             else
-                intResult = new HandResult(0, "NOTHING!!! You have been awarded ZILCH!");
+                result = new HandResult(0, "NOTHING!!! You have been awarded ZILCH!");
 
             // highlight the checkboxes on result
             if (results != null)
@@ -172,7 +172,7 @@ namespace TalteLin.AddictivePoker
                     b.Highlight();
             }
 
-            return intResult;
+            return result;
         }
 
         // This function only checks the hand without changing anything
@@ -427,15 +427,15 @@ namespace TalteLin.AddictivePoker
             // whole hand is returned for highlighting.
             foreach (Suit s in deck.Suits)
             {
-                int IsRoyalFlush = 0;
+                int royalCards = 0;
 
-                IsRoyalFlush += (getMatchingCards(14, s).Length == 1) ? 1 : 0;
-                IsRoyalFlush += (getMatchingCards(10, s).Length == 1) ? 1 : 0;
-                IsRoyalFlush += (getMatchingCards(11, s).Length == 1) ? 1 : 0;
-                IsRoyalFlush += (getMatchingCards(12, s).Length == 1) ? 1 : 0;
-                IsRoyalFlush += (getMatchingCards(13, s).Length == 1) ? 1 : 0;
+                royalCards += (getMatchingCards(14, s).Length == 1) ? 1 : 0;
+                royalCards += (getMatchingCards(10, s).Length == 1) ? 1 : 0;
+                royalCards += (getMatchingCards(11, s).Length == 1) ? 1 : 0;
+                royalCards += (getMatchingCards(12, s).Length == 1) ? 1 : 0;
+                royalCards += (getMatchingCards(13, s).Length == 1) ? 1 : 0;
 
-                if (IsRoyalFlush == 5)
+                if (royalCards == 5)
                     return cards;
             }
 

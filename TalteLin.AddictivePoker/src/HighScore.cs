@@ -53,8 +53,8 @@ namespace TalteLin.AddictivePoker
         /// </summary>
         public int CompareTo(object obj)
         {
-            HighScore sm = (HighScore)obj;
-            return sm.money - money;
+            HighScore other = (HighScore)obj;
+            return other.money - money;
         }
 
         public int Money { get { return money; } }
