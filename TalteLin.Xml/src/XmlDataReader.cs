@@ -173,8 +173,8 @@ namespace TalteLin.Xml {
 
 
     /* fill the specified object out with the xml data in the node
-     * until onlyReadable field this will fill in the public value's
-     * public) fields with their corresponding xml child-nodes.
+     * this will fill in the public fields and settable public properties
+     * (only readable ones if onlyReadable) with their corresponding xml child-nodes.
      * 
      * this returns the object passed
      */

@@ -61,7 +61,7 @@ namespace TalteLin
         }
 
         /// <summary>
-        /// Gathers the name and values of all the non-static public properties and fields of 
+        /// Gathers the name and values of all the non-static properties and fields, public or not, of 
         /// this.targetObject. Returns these name/values pairs in a string.
         /// </summary>
         /// <returns>Names and values of the object's fields and properties.</returns>
