@@ -38,7 +38,20 @@ namespace TalteLin.AddictivePoker.Tests
         {
             using (MainForm form = startGame())
             {
+                // A second click of DEAL, made while the first card slides in, deals nothing.
+                bool again = false;
+                Timer timer = new Timer();
+                timer.Interval = 1;
+                timer.Tick += delegate
+                {
+                    timer.Stop();
+                    again = true;
+                    click(form, "Deal");
+                };
+                timer.Start();
                 click(form, "Deal");
+                timer.Dispose();
+                Assert.True(again);
                 Assert.Equal("$95", form.Controls["MoneyLabel"].Text);
                 Assert.Equal("DRAW", form.Controls["Deal"].Text);
                 Assert.False(form.Controls["CashOut"].Enabled);

@@ -65,6 +65,8 @@ namespace TalteLin.AddictivePoker
 
         private void Deal_Click(object sender, System.EventArgs e)
         {
+            // The cards slide in through Application.DoEvents, so a click then would deal again.
+            Deal.Enabled = false;
             if (phase == Phase.First)
             {
                 money -= bet;
